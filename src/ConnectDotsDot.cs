@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ConnectDotsDot : MonoBehaviour
+{
+    public string _soundName;
+
+    public string SoundName
+    {
+        get {return this._soundName;}
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Syvelix.ObviZo  
+{
+	public class AboutPage : MonoBehaviour
+	{
+		public Text _versionNumberLabel;
+
+		void Start() {
+			_versionNumberLabel.text = "1.3";
+		}
+	}
+}
