@@ -42,13 +42,16 @@ namespace Syvelix.ObviZo
 
             InitPlugins();
 
+            FlurryIntegration.Log("Entry: Newsstand");
+        }
+
+        void Start()
+        {
             if ( returningFromGame )
             {
                 ShowGamesScreen();
                 returningFromGame = false;
             }
-
-            FlurryIntegration.Log("Entry: Newsstand");
         }
 
         public void OnAlbumClick()
@@ -99,6 +102,7 @@ namespace Syvelix.ObviZo
         {
             Subscription.Init();
             FlurryIntegration.StartSession();
+            HermesIntegration.InitHermes();
         }
     }
 }
