@@ -16,8 +16,26 @@ namespace Example
 
         public static void Main(string[] args)
         {
+            Start(args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "ObviZoData"));
+            string line;
+            while (!Player.HasQuit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                try
+                {
+                    Command(line);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e);
+                }
+            }
+        }
+
+        // Sets the player up as the device would, with its data in dataPath, and loads Main.
+        public static void Start(string dataPath)
+        {
             Player.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-            Player.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "ObviZoData");
+            Player.PersistentDataPath = dataPath;
             Directory.CreateDirectory(Player.PersistentDataPath);
             Player.RegisterScene("Main", MainScene.Build);
             Player.RegisterScene("ConnectDotsGame", ConnectDotsScene.Build);
@@ -26,21 +44,15 @@ namespace Example
             Servers.CloudinaryServer.Serve();
             Player.LoadScene("Main");
             Player.Frame();
-            string line;
-            while (!Player.HasQuit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        }
+
+        // One typed command, then one frame.
+        public static void Command(string line)
+        {
+            if (line.Trim().Length > 0)
             {
-                if (line.Trim().Length > 0)
-                {
-                    try
-                    {
-                        Run(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
-                    }
-                    catch (Exception e)
-                    {
-                        Console.WriteLine(e);
-                    }
-                    Player.Frame();
-                }
+                Run(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+                Player.Frame();
             }
         }
 
@@ -216,7 +228,7 @@ namespace Example
             return paths;
         }
 
-        static GameObject Find(string path)
+        public static GameObject Find(string path)
         {
             return Paths().FirstOrDefault(p => p.Value == path).Key;
         }
