@@ -352,6 +352,7 @@ namespace Example
             Transform content = Rect("Content", page.transform, 0, 0, 720, 1100);
             report._pageContent = content.gameObject;
             report._category = Rect("Categories", content, 0, 250, 720, 450).gameObject.AddComponent<ToggleGroup>();
+            report._category.allowSwitchOff = true;
             string[] categories = { "Não consigo entrar em uma área", "Falha na atualização", "Não funciona", "O app está travando", "O app fecha sozinho" };
             for (int i = 0; i < categories.Length; i++)
             {

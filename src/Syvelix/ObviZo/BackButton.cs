@@ -26,6 +26,11 @@ namespace Syvelix.ObviZo
 			image.color = new Color (0, 0, 0, 0);
 		}
 
+		void OnDestroy () {
+			// The stack outlives the scene: a page left shown when its scene unloads must not stay on it.
+			visibleButtons.Clear();
+		}
+
 		void Update () {
 
 			if(!isVisible && _pageAnim.IsOnShowAnimation)
