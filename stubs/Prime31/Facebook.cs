@@ -7,7 +7,6 @@ namespace Prime31
 {
     public static class FacebookAndroid
     {
-        public static string LastDialogMethod;
         public static Dictionary<string, string> LastDialogParameters;
         static int posts;
 
@@ -22,7 +21,6 @@ namespace Prime31
             {
                 Debug.Log("Facebook: " + method + " " + p.Key + "=" + p.Value);
             }
-            LastDialogMethod = method;
             LastDialogParameters = parameters;
             string url = "fbconnect://success?post_id=" + ++posts;
             int frame = Player.frame;

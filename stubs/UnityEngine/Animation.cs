@@ -33,15 +33,11 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         string name;
-        float time;
 
-        internal AnimatorStateInfo(string name, float normalizedTime)
+        internal AnimatorStateInfo(string name)
         {
             this.name = name;
-            time = normalizedTime;
         }
-
-        public float normalizedTime { get { return time; } }
 
         public bool IsName(string name)
         {
@@ -92,8 +88,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            RuntimeAnimatorController.State s = controller == null ? null : controller.Find(state);
-            return new AnimatorStateInfo(state, s == null || s.length <= 0 ? 0 : time / s.length);
+            return new AnimatorStateInfo(state);
         }
 
         void Step()

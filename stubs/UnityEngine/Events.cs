@@ -25,11 +25,6 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, method = methodName });
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         internal void Call(object[] args)
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
@@ -57,7 +52,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke()
         {
             Call(new object[0]);
@@ -71,7 +65,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0)
         {
             Call(new object[] { arg0 });

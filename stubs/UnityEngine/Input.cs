@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
@@ -23,7 +22,6 @@ namespace UnityEngine
     public static class Input
     {
         internal static Touch? nextTouch, touch;
-        internal static bool lift;
         internal static HashSet<KeyCode> nextKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         internal static HashSet<string> nextButtonsDown = new HashSet<string>(), nextButtonsUp = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
 
@@ -46,7 +44,7 @@ namespace UnityEngine
             {
                 touch = nextTouch;
             }
-            else if (lift || (touch.HasValue && (touch.Value.phase == TouchPhase.Ended || touch.Value.phase == TouchPhase.Canceled)))
+            else if (touch.HasValue && (touch.Value.phase == TouchPhase.Ended || touch.Value.phase == TouchPhase.Canceled))
             {
                 touch = null;
             }
@@ -55,7 +53,6 @@ namespace UnityEngine
                 touch = new Touch { position = touch.Value.position, phase = TouchPhase.Stationary };
             }
             nextTouch = null;
-            lift = false;
             if (touch.HasValue)
             {
                 mousePosition = touch.Value.position;
@@ -72,7 +69,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             nextTouch = touch = null;
-            lift = false;
             mousePosition = Vector3.zero;
             nextKeys.Clear();
             nextButtonsDown.Clear();

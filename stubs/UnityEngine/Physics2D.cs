@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -64,7 +62,7 @@ namespace UnityEngine
         static bool Overlap(BoxCollider2D a, BoxCollider2D b)
         {
             Vector3 sa = a.transform.lossyScale, sb = b.transform.lossyScale;
-            Vector3 d = a.transform.position + Vector3.Scale(sa, a.offset) - b.transform.position - Vector3.Scale(sb, b.offset);
+            Vector3 d = a.transform.position - b.transform.position;
             return Math.Abs(d.x) * 2 < a.size.x * Math.Abs(sa.x) + b.size.x * Math.Abs(sb.x)
                 && Math.Abs(d.y) * 2 < a.size.y * Math.Abs(sa.y) + b.size.y * Math.Abs(sb.y);
         }

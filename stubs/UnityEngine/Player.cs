@@ -147,12 +147,6 @@ namespace UnityEngine
             Input.nextTouch = new UnityEngine.Touch { phase = phase, position = new Vector2(x, y) };
         }
 
-        public static void Lift()
-        {
-            Input.lift = true;
-            Input.nextTouch = null;
-        }
-
         public static void Key(KeyCode key)
         {
             Input.nextKeys.Add(key);

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
-        public int childCount => children.Count;
 
         public Vector3 lossyScale
         {
@@ -70,11 +69,6 @@ namespace UnityEngine
                 parentValue.children.Remove(this);
                 parentValue.children.Insert(0, this);
             }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public Transform Find(string name)

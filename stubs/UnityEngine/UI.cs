@@ -167,7 +167,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn()
+        internal bool AnyTogglesOn()
         {
             return toggles.Any(t => t.isOn);
         }

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class LocalRequest
     {
         public string Method;
-        public string Url;
         public string Path;
         public Dictionary<string, string> Headers;
         public byte[] Body;
@@ -65,7 +64,7 @@ namespace UnityEngine
             Func<LocalRequest, LocalResponse> handler;
             if (Player.localServers.TryGetValue(uri.GetLeftPart(UriPartial.Authority), out handler))
             {
-                LocalRequest request = new LocalRequest { Method = postData == null ? "GET" : "POST", Url = url, Path = uri.PathAndQuery, Headers = new Dictionary<string, string>(headers), Body = postData };
+                LocalRequest request = new LocalRequest { Method = postData == null ? "GET" : "POST", Path = uri.PathAndQuery, Headers = new Dictionary<string, string>(headers), Body = postData };
                 LocalResponse response = handler(request);
                 body = response.Body ?? body;
                 if (response.Status < 200 || response.Status > 299)

@@ -25,7 +25,6 @@ namespace Vectrosity
         public int maxDrawIndex { get; set; }
         public string endCap { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector3[] DrawnPoints { get; private set; } = new Vector3[0];
 
         public static void SetCamera(Camera camera)
         {
@@ -52,15 +51,6 @@ namespace Vectrosity
 
         public void Draw3D()
         {
-            List<Vector3> drawn = new List<Vector3>();
-            for (int i = Math.Max(0, minDrawIndex); i <= Math.Min(maxDrawIndex, points3.Length - 1); i++)
-            {
-                if (points3[i] != Vector3.zero)
-                {
-                    drawn.Add(points3[i]);
-                }
-            }
-            DrawnPoints = drawn.ToArray();
         }
     }
 }
