@@ -37,13 +37,6 @@ namespace UnityEngine
 
         public void SetParent(Transform p)
         {
-            SetParent(p, false);
-        }
-
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            Vector3 pos = position, scale = lossyScale;
-            Quaternion rot = rotation;
             if (parentValue != null)
             {
                 parentValue.children.Remove(this);
@@ -52,12 +45,6 @@ namespace UnityEngine
             if (p != null)
             {
                 p.children.Add(this);
-            }
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                localScale = p == null ? scale : Unscale(scale, p.lossyScale);
             }
             Player.RefreshTree(gameObject);
         }
