@@ -185,6 +185,7 @@ public class ConnectDotsGameController : MonoBehaviour
         {
             _androidBackPressed = true;
             GoToPlaygroundHandler ();
+            OnBackButtonClick ();
         }
     }
 

@@ -146,8 +146,10 @@ namespace ObviZo.Tests
 
             Game.Do("key escape", "wait 0.1");
             Assert.True(Playing("Back"));
-            Assert.True(Game.Active("Game"));
-            Game.Do("wait 1", "tap Game/BackButton");
+            Assert.False(Game.Active("Game"));
+            Game.Do("wait 1");
+            Assert.True(Game.Get<Animator>("Canvas/Games").GetCurrentAnimatorStateInfo(0).IsName("PageShown"));
+            Game.Do("tap Canvas/Games/ConnectGameButton", "wait 1", "tap Game/BackButton");
             Assert.True(Playing("Back"));
             Assert.False(Game.Active("Game"));
             Game.Do("wait 1");
