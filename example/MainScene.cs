@@ -55,6 +55,7 @@ namespace Example
             database._gogosConfig = Resources.Load<TextAsset>("Config/Gogos");
             database._gogoIconsConfig = Resources.Load<TextAsset>("Config/GogoIcons");
             GameObject cytera = Label("CyteraLabel", canvas, "Cytera", 0, -600).gameObject;
+            Label("FPS", canvas, "", -290, -620, 140, 40).gameObject.AddComponent<FPSViewer>();
             dialog = Img("DialogBox", canvas, 0, 0, 720, 1280).gameObject.AddComponent<DialogBox>();
 
             // Albums share the item prefabs; the sticker album also has the puzzle layouts and section headers.
@@ -73,7 +74,7 @@ namespace Example
             view._rightTriplePortraitMarker = Rect("RightTriplePortrait", markers, 220, -250, 200, 300);
             view._portraitDoubleBackground = view._landscapeDoubleBackground = view._quadPortraitBackground = view._singlePortraitBackground;
             view._hexPortraitBackground = view._triplePortraitBackground = view._singlePortraitBackground;
-            view._sectionHeader = Rect("SectionHeader", prefabs, 0, 0, 720, 80).gameObject.AddComponent<SectionHeader>();
+            view._sectionHeader = Top(Rect("SectionHeader", prefabs, 0, 0, 720, 80)).gameObject.AddComponent<SectionHeader>();
             view._sectionHeader._label = Label("Label", view._sectionHeader.transform, "", 0, 0, 700, 80);
             view._sectionHeaderHeight = 100;
             view._sectionHeaderDeltaY = 170;

@@ -67,7 +67,7 @@ namespace Example
             if (a[0] == "screen")
             {
                 Dictionary<GameObject, string> paths = Paths();
-                foreach (GameObject go in Player.Objects.Where(g => g.activeInHierarchy))
+                foreach (GameObject go in Player.Objects.Where(g => g.activeInHierarchy && !Hidden(g.transform)))
                 {
                     Text t = go.GetComponent<Text>();
                     UILabel l = go.GetComponent<UILabel>();
@@ -166,6 +166,21 @@ namespace Example
                     Console.WriteLine("Unknown command: " + a[0]);
                     break;
             }
+        }
+
+        // Under a page that its animation keeps hidden, or on a canvas that a camera renders into a texture.
+        static bool Hidden(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                Animator a = t.GetComponent<Animator>();
+                Camera c = t.GetComponent<Camera>();
+                if (a != null && a.GetCurrentAnimatorStateInfo(0).IsName("PageHidden") || c != null && c.targetTexture != null)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static T Get<T>(GameObject o, string path) where T : Component

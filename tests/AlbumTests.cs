@@ -28,6 +28,11 @@ namespace ObviZo.Tests
             Game.Start();
             Game.Do("tap Canvas/Newsstand/AlbumButton", "wait 1");
             StartTests.Shown("Canvas/StickerAlbum");
+            // The first two section headers sit just above the first stickers of their sections (the 1st and the 7th).
+            float[] y = new[] { "SectionHeader(Clone)", "SinglePortrait(Clone)", "SectionHeader(Clone)[1]", "SinglePortrait(Clone)[6]" }
+                .Select(p => Game.Get<Transform>("Canvas/StickerAlbum/Scroll/Content/" + p).position.y).ToArray();
+            Assert.InRange(y[0] - y[1], 240, 300);
+            Assert.InRange(y[2] - y[3], 240, 300);
             AlbumView view = Game.Get<AlbumView>("Canvas/StickerAlbum");
             ManagedImage first = view.AlbumImages["sticker_01"], last = view.AlbumImages["sticker_28"];
             Assert.True(first.IsCloseToRendering && Loaded(first) && first.TheImage.enabled);

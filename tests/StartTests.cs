@@ -29,6 +29,8 @@ namespace ObviZo.Tests
             Assert.Contains("Paging prepared. Num of Pages: 3", Game.Log.ToString());
             Assert.Contains("Flurry: session", Game.Log.ToString());
             Assert.False(Game.Get<Text>("Canvas/Games/Title").enabled);
+            Assert.StartsWith("FPS:", Game.Text("Canvas/FPS"));
+            Assert.InRange(float.Parse(Game.Text("Canvas/FPS").Substring(4)), 29.9f, 30.1f);
             Game.NoErrors();
         }
 
