@@ -11,10 +11,11 @@ namespace Syvelix {
 		{
 		    byte[] bytes = Encoding.UTF8.GetBytes(s);
 		
-		    var sha1 = SHA1.Create();
-		    byte[] hashBytes = sha1.ComputeHash(bytes);
+		    using (var sha1 = SHA1.Create()) {
+		    	byte[] hashBytes = sha1.ComputeHash(bytes);
 		
-		    return HexStringFromBytes(hashBytes);
+		    	return HexStringFromBytes(hashBytes);
+		    }
 		}
 		
 		public static string HexStringFromBytes(byte[] bytes)

@@ -43,7 +43,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         byte[] body = new byte[0];
         string err;
@@ -84,6 +84,12 @@ namespace UnityEngine
         public string error { get { return isDone ? err : null; } }
         public byte[] bytes { get { return isDone ? body : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
+
+        // Lets the downloaded data go.
+        public void Dispose()
+        {
+            body = new byte[0];
+        }
     }
 
     public class WWWForm

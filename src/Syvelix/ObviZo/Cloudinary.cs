@@ -51,6 +51,8 @@ namespace Syvelix.ObviZo
 				// to finish before reading it.
 				imageUrl = reply["url"] as string;
 			}
+
+			www.Dispose();
 		}
 
 		string GenerateSignature( string timestamp )

@@ -29,6 +29,8 @@ namespace Syvelix.ObviZo
 		private static bool sharingFinished = true;
 		private static ShareResultState shareResultState;
 
+		private System.Action<string> onDialogCompletedWithUrl, onLoginFailed, onDialogFailed;
+
 		public static FacebookIntegration Instance { get { return instance; } }
 		public static bool SharingFinished { get { return sharingFinished; } }
 		public static ShareResultState ShareResult { get { return shareResultState; } }
@@ -39,20 +41,20 @@ namespace Syvelix.ObviZo
 			// Share goes through this instance, so it must not be called before Start has run.
 			instance = this;
 
-			FacebookManager.dialogCompletedWithUrlEvent += (url) => {
+			FacebookManager.dialogCompletedWithUrlEvent += onDialogCompletedWithUrl = (url) => {
 				Logger.Log( "FacebookIntegration", "Sharing success:" + url );
 				sharingFinished = true;
 				shareResultState = ShareResultState.Success;
 			};
 			
 			// A failed login also counts as Canceled, not Error.
-			FacebookManager.loginFailedEvent += (error) => {
+			FacebookManager.loginFailedEvent += onLoginFailed = (error) => {
 				Logger.Log( "FacebookIntegration", "Login failed:" + error );
 				sharingFinished = true;
 				shareResultState = ShareResultState.Canceled;
 			};
 
-			FacebookManager.dialogFailedEvent += (error) => {
+			FacebookManager.dialogFailedEvent += onDialogFailed = (error) => {
 				Logger.Log( "FacebookIntegration", "Sharing canceled:" + error );
 				sharingFinished = true;
 				shareResultState = ShareResultState.Canceled;
@@ -60,6 +62,12 @@ namespace Syvelix.ObviZo
 
 			Logger.Log( "FacebookIntegration", "Initializing Facebook" );
 			FacebookAndroid.init( true );
+		}
+
+		void OnDestroy () {
+			FacebookManager.dialogCompletedWithUrlEvent -= onDialogCompletedWithUrl;
+			FacebookManager.loginFailedEvent -= onLoginFailed;
+			FacebookManager.dialogFailedEvent -= onDialogFailed;
 		}
 
 

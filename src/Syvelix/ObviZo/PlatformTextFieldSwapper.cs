@@ -1,6 +1,6 @@
 /*
  * Replaces the text of the Text component on the same game object once, in Start, with
- * _androidString. That string is set in the Inspector along with _iosString. A missing Text
+ * _iosString on iOS and _androidString elsewhere; both are set in the Inspector. A missing Text
  * component is reported through Logger.
  */
 using UnityEngine;
@@ -22,9 +22,10 @@ namespace Syvelix.ObviZo {
 			Text textComb = GetComponent<Text>();
 			if (textComb == null) {
 				Logger.Log("PlatformTextFieldSwapper", "There should be a Text component on Game Object " + gameObject.name);
+				return;
 			}
 
-			textComb.text = _androidString;
+			textComb.text = Application.platform == RuntimePlatform.IPhonePlayer ? _iosString : _androidString;
 		}
 	}
 }
