@@ -60,6 +60,10 @@ namespace ObviZo.Tests
             Assert.Equal(6, images.Count(m => m.IsCloseToRendering));
             Assert.Equal(4, images.Count(Loaded));
             Assert.Contains("[ImageManager] Limit to purge reached. Releasing images", Game.Log.ToString());
+            // A budget lowered below the images already kept still evicts: their count grows no more.
+            Game.Get<ImageManager>("Canvas/StickerAlbum").Config(2, 2);
+            Game.Do("tap Canvas/Newsstand/AlbumButton", "wait 1", "scroll Canvas/StickerAlbum/Scroll 0.5", "wait 2");
+            Assert.Equal(4, images.Count(Loaded));
         }
 
         [Fact]

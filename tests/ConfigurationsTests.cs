@@ -104,6 +104,20 @@ namespace ObviZo.Tests
             Game.NoErrors();
         }
 
+        // A scene load destroys the SMS controllers; the billing service's answers then reach only the new ones.
+        [Fact]
+        public void AfterASceneLoadOnlyTheNewControllerAnswers()
+        {
+            Open();
+            Game.Do("tap " + C + "NonSubscriberAndroid/SubscribeButton", "tap " + Sub + "/EnterNumber/CloseButton");
+            UnityEngine.Application.LoadLevel("Main");
+            Game.Do("wait 1", "tap Canvas/Newsstand/ConfigButton", "wait 1", "tap " + C + "NonSubscriberAndroid/SubscribeButton", "type " + Sub + "/EnterNumber/Phone 21987654321");
+            Send(Sub, "EnterNumber", "VerifyNumber");
+            Only(Sub, "AutoVerifyPINCode");
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Game.Log.ToString(), "Going to start subscription complete flow"));
+            Game.NoErrors();
+        }
+
         [Theory]
         [InlineData("21987654321", null, "(21)98765-4321")]
         [InlineData("21876543210", null, "(21)8765-4321")]

@@ -62,6 +62,11 @@ namespace ObviZo.Tests
             Game.Do("wait 0.5");
             Assert.False(Game.Active("Canvas/DialogBox"));
             Assert.False(Shown("Canvas/CheckPhoto"));
+            // The next photo takes the place of the last one, which is let go.
+            Texture2D last = Snapshot();
+            Game.Do("tap Canvas/Camera/Shutter", "wait 1");
+            Assert.True(last == null && Snapshot() != null);
+            Game.Do("tap Canvas/CheckPhoto/Retake", "wait 1");
 
             Game.Do("tap Canvas/Camera/Back", "wait 1");
             Assert.False(Shown("Canvas/Camera"));

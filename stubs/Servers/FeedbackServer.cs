@@ -1,4 +1,4 @@
-// Stand-in for the feedback service the app posts to (http://feedback.example:8090): it keeps each JSON message it gets.
+// Stand-in for the feedback service the app posts to (https://feedback.example:8090): it keeps each JSON message it gets.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -7,7 +7,7 @@ namespace Servers
 {
     public static class FeedbackServer
     {
-        public const string Origin = "http://feedback.example:8090";
+        public const string Origin = "https://feedback.example:8090";
         public static List<(string Path, string Json)> Messages = new List<(string Path, string Json)>();
 
         public static void Serve()

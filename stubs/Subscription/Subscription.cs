@@ -18,14 +18,28 @@ public static class Subscription
     public static bool CheckActiveStoreSubscription(string subscriptionId) { return ActiveSubscriptions.Contains(subscriptionId); }
     public static bool CheckActiveCarrierBillingSubscription(string subscriptionId) { return ActiveSubscriptions.Contains(subscriptionId); }
 
-    public static void VerifyNumber(string number, CarrierCode carrier, string subscriptionId, string managerName)
+    // A line number: the country code 55, then 10 or 11 digits.
+    static bool IsLineNumber(string number)
     {
-        SubscriptionManager.Answer(managerName, 0f, Regex.IsMatch(number, @"^55\d{10,11}$") ? "verifyNumberSucceeded" : "verifyNumberFailed");
+        return Regex.IsMatch(number, @"^55\d{10,11}$");
     }
 
+    public static void VerifyNumber(string number, CarrierCode carrier, string subscriptionId, string managerName)
+    {
+        SubscriptionManager.Answer(managerName, 0f, IsLineNumber(number) ? "verifyNumberSucceeded" : "verifyNumberFailed");
+    }
+
+    // The carrier refuses at once a number that is not a line number; for one that is, the PIN by SMS never comes.
     public static void CarrierSubscriptionCompleteFlow(string number, CarrierCode carrier, string subscriptionId, string managerName)
     {
-        SubscriptionManager.Answer(managerName, 3f, "carrierBillingSubscriptionTimeout");
+        if (IsLineNumber(number))
+        {
+            SubscriptionManager.Answer(managerName, 3f, "carrierBillingSubscriptionTimeout");
+        }
+        else
+        {
+            SubscriptionManager.Answer(managerName, 0f, "carrierBillingSubscriptionFailed");
+        }
     }
 
     public static void CarrierSubscription(string pin, string number, CarrierCode carrier, string subscriptionId, string managerName)

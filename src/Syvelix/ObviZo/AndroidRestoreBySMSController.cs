@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,23 +30,27 @@ namespace Syvelix.ObviZo
 
         GameObject[] screens;
 
+        Action onVerifyNumberSucceeded, onRestoreCarrierTimeout;
+        Action<string> onVerifyNumberFailed, onRestoreCarrierFailed;
+        Action<int, int> onRestoreCarrierSucceeded;
+
         void Start()
         {
             Logger.Log("RestoreBySMS", "Started RestoreBySMS Controller");
 
-            SubscriptionManager.verifyNumberSucceededEvent += () => 
+            SubscriptionManager.verifyNumberSucceededEvent += onVerifyNumberSucceeded = () => 
             {
                 Logger.Log("RestoreBySMS", "Verify Number Succeeded"); 
                 StartAutoVerifyPINCode();
             };
 
-            SubscriptionManager.verifyNumberFailedEvent += (errorCode) => 
+            SubscriptionManager.verifyNumberFailedEvent += onVerifyNumberFailed = (errorCode) => 
             {
                 Logger.Log("RestoreBySMS", "Verify Number Failed");
                 ShowScreen.Show(_verifyNumberError, screens);
             };
 
-            SubscriptionManager.restoreCarrierSucceededEvent += (restoreStatus, subscriptionStatus) => 
+            SubscriptionManager.restoreCarrierSucceededEvent += onRestoreCarrierSucceeded = (restoreStatus, subscriptionStatus) => 
             {
                 if(restoreStatus == 0)
                 {
@@ -63,17 +68,26 @@ namespace Syvelix.ObviZo
                 }
             };
 
-            SubscriptionManager.restoreCarrierFailedEvent += (errorCode) => 
+            SubscriptionManager.restoreCarrierFailedEvent += onRestoreCarrierFailed = (errorCode) => 
             {
                 Logger.Log("RestoreBySMS", "Restore failed event");
                 ShowScreen.Show(_verifyPINError, screens);
             };
 
-            SubscriptionManager.restoreCarrierTimeoutEvent += () => 
+            SubscriptionManager.restoreCarrierTimeoutEvent += onRestoreCarrierTimeout = () => 
             {
                 Logger.Log("RestoreBySMS", "Restore timeout event");
                 ShowScreen.Show(_enterPINCode, screens);
             };
+        }
+
+        void OnDestroy()
+        {
+            SubscriptionManager.verifyNumberSucceededEvent -= onVerifyNumberSucceeded;
+            SubscriptionManager.verifyNumberFailedEvent -= onVerifyNumberFailed;
+            SubscriptionManager.restoreCarrierSucceededEvent -= onRestoreCarrierSucceeded;
+            SubscriptionManager.restoreCarrierFailedEvent -= onRestoreCarrierFailed;
+            SubscriptionManager.restoreCarrierTimeoutEvent -= onRestoreCarrierTimeout;
         }
 
         void CreateScreens()

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,24 +29,28 @@ namespace Syvelix.ObviZo
         public ConfigController _configController;
 
         GameObject[] screens;
+        string verifiedNumber;
+
+        Action onVerifyNumberSucceeded, onCarrierBillingSubscriptionSucceeded, onCarrierBillingSubscriptionTimeout;
+        Action<string> onVerifyNumberFailed, onCarrierBillingSubscriptionFailed;
 
         void Start()
         {
             Logger.Log("SubscribeBySMS", "Started RestoreBySMS Controller");
 
-            SubscriptionManager.verifyNumberSucceededEvent += () => 
+            SubscriptionManager.verifyNumberSucceededEvent += onVerifyNumberSucceeded = () => 
             {
                 Logger.Log("SubscribeBySMS", "Verify Number Succeeded"); 
                 StartAutoVerifyPINCode();
             };
 
-            SubscriptionManager.verifyNumberFailedEvent += (errorCode) => 
+            SubscriptionManager.verifyNumberFailedEvent += onVerifyNumberFailed = (errorCode) => 
             {
                 Logger.Log("SubscribeBySMS", "Verify Number Failed");
                 ShowScreen.Show(_verifyNumberError, screens);
             };
 
-            SubscriptionManager.carrierBillingSubscriptionSucceededEvent += () => 
+            SubscriptionManager.carrierBillingSubscriptionSucceededEvent += onCarrierBillingSubscriptionSucceeded = () => 
             {
                 Logger.Log("SubscribeBySMS", "Subscription succeeded event");
                 _configController.UpdateSubscriptionUI();
@@ -55,17 +60,26 @@ namespace Syvelix.ObviZo
                 gameObject.SetActive(false);
             };
 
-            SubscriptionManager.carrierBillingSubscriptionFailedEvent += (errorCode) => 
+            SubscriptionManager.carrierBillingSubscriptionFailedEvent += onCarrierBillingSubscriptionFailed = (errorCode) => 
             {
                 Logger.Log("SubscribeBySMS", "Subscription failed event");
                 ShowScreen.Show(_verifyPINError, screens);
             };
 
-            SubscriptionManager.carrierBillingSubscriptionTimeoutEvent += () => 
+            SubscriptionManager.carrierBillingSubscriptionTimeoutEvent += onCarrierBillingSubscriptionTimeout = () => 
             {
                 Logger.Log("SubscribeBySMS", "Subscription timeout event");
                 ShowScreen.Show(_enterPINCode, screens);
             };
+        }
+
+        void OnDestroy()
+        {
+            SubscriptionManager.verifyNumberSucceededEvent -= onVerifyNumberSucceeded;
+            SubscriptionManager.verifyNumberFailedEvent -= onVerifyNumberFailed;
+            SubscriptionManager.carrierBillingSubscriptionSucceededEvent -= onCarrierBillingSubscriptionSucceeded;
+            SubscriptionManager.carrierBillingSubscriptionFailedEvent -= onCarrierBillingSubscriptionFailed;
+            SubscriptionManager.carrierBillingSubscriptionTimeoutEvent -= onCarrierBillingSubscriptionTimeout;
         }
 
         void CreateScreens()
@@ -95,6 +109,7 @@ namespace Syvelix.ObviZo
                 Logger.Log("SubscribeBySMS", "Retrieve number success:" + number);
 
                 _autoVerifiedNumber.text = number;
+                verifiedNumber = number;
 
                 ShowScreen.Show(_autoVerifyNumber, screens);
                 Subscription.VerifyNumber(number, Subscription.CarrierCode.TALSATEC_Brazil, "com.talsatec.br.DranevioGogos.semanal.1", _subscriptionManager.name);
@@ -115,6 +130,7 @@ namespace Syvelix.ObviZo
         {
             ShowScreen.Show(_verifyNumber, screens);
 
+            verifiedNumber = "55" + _phone.PhoneNumber;
             Logger.Log("SubscribeBySMS", "Sending number:55" + _phone.PhoneNumber);
             Subscription.VerifyNumber("55" + _phone.PhoneNumber, Subscription.CarrierCode.TALSATEC_Brazil, "com.talsatec.br.DranevioGogos.semanal.1", _subscriptionManager.name);
         }
@@ -124,7 +140,7 @@ namespace Syvelix.ObviZo
             ShowScreen.Show(_autoVerifyPINCode, screens);
 
             Logger.Log("SubscribeBySMS", "Going to start subscription complete flow");
-            Subscription.CarrierSubscriptionCompleteFlow(_phone.PhoneNumber, Subscription.CarrierCode.TALSATEC_Brazil, "com.talsatec.br.DranevioGogos.semanal.1", _subscriptionManager.name);
+            Subscription.CarrierSubscriptionCompleteFlow(verifiedNumber, Subscription.CarrierCode.TALSATEC_Brazil, "com.talsatec.br.DranevioGogos.semanal.1", _subscriptionManager.name);
         }
 
         public void OnSendPINNumberBtnClick()
@@ -133,7 +149,7 @@ namespace Syvelix.ObviZo
 
             Logger.Log("SubscribeBySMS", "Sending PIN");
             Subscription.CarrierSubscription(_pinCode.text, 
-                                             _phone.PhoneNumber, 
+                                             verifiedNumber, 
                                              Subscription.CarrierCode.TALSATEC_Brazil, 
                                              "com.talsatec.br.DranevioGogos.semanal.1", 
                                              _subscriptionManager.name);

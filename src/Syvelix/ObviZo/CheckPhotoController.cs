@@ -19,6 +19,7 @@ namespace Syvelix.ObviZo {
 		}
 
 		public void Show(Texture2D snapshot) {
+			Destroy(this.snapshot);
 			this.snapshot = snapshot;
 			_snapshotImage.texture = snapshot;
 			pageAnim.Show();

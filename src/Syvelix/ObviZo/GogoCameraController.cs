@@ -88,6 +88,7 @@ namespace Syvelix.ObviZo {
 
 		public void Hide() {
 			pageAnim.Hide();
+			StopAllCoroutines();
 			Logger.Log("GogoCamera", "Stopping Camera");
 			if (cameraName != null) {
 				webCamTexture.Stop();
@@ -197,6 +198,8 @@ namespace Syvelix.ObviZo {
 
 			snapshotTex.SetPixels(webCamTexture.GetPixels());
 			ShowRotatedSnapShot(snapshotTex, coverTex);
+			Destroy(snapshotTex);
+			Destroy(coverTex);
 		}
 	}
 }

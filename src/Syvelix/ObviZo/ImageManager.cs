@@ -97,7 +97,7 @@ namespace Syvelix.ObviZo
 			}
 			
 			// Check budget
-			if( fullImages.Count == _imageBudget )
+			if( fullImages.Count >= _imageBudget )
 			{
 				Logger.Log( "ImageManager", "Manager budget reached" );
 				RemoveOneFullImage();
@@ -151,7 +151,7 @@ namespace Syvelix.ObviZo
 			
 			// With the default limit of 12, the twelfth eviction unloads unused assets and the
 			// count restarts.
-			if( imagesRemoved == imagesRemovedLimitToPurge ) {
+			if( imagesRemoved >= imagesRemovedLimitToPurge ) {
 				Logger.Log( "ImageManager", "Limit to purge reached. Releasing images" );
 				ImageDatabase.CleanUnusedImages();
 				imagesRemoved = 0;

@@ -42,16 +42,13 @@ namespace Syvelix.ObviZo
 
             InitPlugins();
 
-            FlurryIntegration.Log("Entry: Newsstand");
-        }
-
-        void Start()
-        {
             if ( returningFromGame )
             {
                 ShowGamesScreen();
                 returningFromGame = false;
             }
+
+            FlurryIntegration.Log("Entry: Newsstand");
         }
 
         public void OnAlbumClick()

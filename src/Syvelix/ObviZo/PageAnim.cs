@@ -44,15 +44,16 @@ namespace Syvelix.ObviZo
 		}
 
 		public void Show() {
-			if(pageOptimizer != null)
-				pageOptimizer.EnableRenderingComponents();
-
-			// The Enter trigger fires 0.1 s after the rendering components are turned back on.
+			// The rendering components come back on with the Enter trigger, 0.1 s later: by then
+			// this page's Start and its optimizer's have run, even when Show comes first.
 			StartCoroutine( StartShowAnim() );
 		}
 
 		IEnumerator StartShowAnim() {
 			yield return new WaitForSeconds(0.1f);
+			if(pageOptimizer != null)
+				pageOptimizer.EnableRenderingComponents();
+
 			animator.SetTrigger( enterAnimHash );
 		}
 

@@ -17,7 +17,7 @@ namespace Syvelix.ObviZo {
 			ClosingUnexpectedly
 		}
 
-		string BaseUrl = "http://feedback.example:8090/appFeedback/service/feedback/application/";
+		string BaseUrl = "https://feedback.example:8090/appFeedback/service/feedback/application/";
 
 		public IEnumerator Execute(bool isSuggestion, string appID, string email, string message, FailureCategory failCategory = FailureCategory.None) {
 			string commentType;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,23 +25,27 @@ namespace Syvelix.ObviZo
 
         GameObject[] screens;
 
+        Action onVerifyNumberSucceeded;
+        Action<string> onVerifyNumberFailed, onRestoreCarrierFailed;
+        Action<int, int> onRestoreCarrierSucceeded;
+
         void Start()
         {
             Debug.Log("Start from iOS Restore Controller");
 
-            SubscriptionManager.verifyNumberSucceededEvent += () => 
+            SubscriptionManager.verifyNumberSucceededEvent += onVerifyNumberSucceeded = () => 
             {
                 Logger.Log("RestoreBySMS", "Verify Number Succeeded"); 
                 ShowScreen.Show(_enterPINCode, screens);
             };
 
-            SubscriptionManager.verifyNumberFailedEvent += (errorCode) => 
+            SubscriptionManager.verifyNumberFailedEvent += onVerifyNumberFailed = (errorCode) => 
             {
                 Logger.Log("RestoreBySMS", "Verify Number Failed");
                 ShowScreen.Show(_verifyNumberError, screens);
             };
 
-            SubscriptionManager.restoreCarrierSucceededEvent += (restoreStatus, subscriptionStatus) => 
+            SubscriptionManager.restoreCarrierSucceededEvent += onRestoreCarrierSucceeded = (restoreStatus, subscriptionStatus) => 
             {
                 if(restoreStatus == 1)
                 {
@@ -57,12 +62,20 @@ namespace Syvelix.ObviZo
                 }
             };
 
-            SubscriptionManager.restoreCarrierFailedEvent += (errorCode) => 
+            SubscriptionManager.restoreCarrierFailedEvent += onRestoreCarrierFailed = (errorCode) => 
             {
                 Logger.Log("RestoreBySMS", "Restore failed event");
                 ShowScreen.Show(_verifyPINError, screens);
             };
 
+        }
+
+        void OnDestroy()
+        {
+            SubscriptionManager.verifyNumberSucceededEvent -= onVerifyNumberSucceeded;
+            SubscriptionManager.verifyNumberFailedEvent -= onVerifyNumberFailed;
+            SubscriptionManager.restoreCarrierSucceededEvent -= onRestoreCarrierSucceeded;
+            SubscriptionManager.restoreCarrierFailedEvent -= onRestoreCarrierFailed;
         }
 
         void CreateScreens()
