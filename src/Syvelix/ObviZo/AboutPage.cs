@@ -8,7 +8,7 @@ namespace Syvelix.ObviZo
 		public Text _versionNumberLabel;
 
 		void Start() {
-			_versionNumberLabel.text = "1.3";
+			_versionNumberLabel.text = AppInfo.Version;
 		}
 	}
 }

@@ -721,7 +721,7 @@ namespace Syvelix.ObviZo
         
         void OnTriggerEnter2D(Collider2D collider)
         {
-            if(collider.tag == "ManagedImage")
+            if(collider.tag == AppTags.ManagedImage)
             {
                 ManagedImage managedImage = collider.gameObject.GetComponent<ManagedImage>();
                 
@@ -737,7 +737,7 @@ namespace Syvelix.ObviZo
         
         void OnTriggerExit2D(Collider2D collider)
         {
-            if(collider.tag == "ManagedImage")
+            if(collider.tag == AppTags.ManagedImage)
             {
                 ManagedImage managedImage = collider.gameObject.GetComponent<ManagedImage>();
                 if(albumImages.ContainsKey(managedImage.ImageFileName))

@@ -55,8 +55,8 @@ namespace Syvelix.ObviZo {
 			
 			var platform = "Android";
 
-			info["versionCode"] = platform + ":\"" + 1300000 + "\"";
-			info["versionName"] = "1.3";
+			info["versionCode"] = platform + ":\"" + AppInfo.VersionCode + "\"";
+			info["versionName"] = AppInfo.Version;
 			info["soVersion"] = platform + "." + ExtractSOVersion(UnityEngine.SystemInfo.operatingSystem);
 			info["userAgent"] = UnityEngine.SystemInfo.deviceModel;
 			info["userId"] = email;
