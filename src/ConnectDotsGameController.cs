@@ -173,8 +173,7 @@ public class ConnectDotsGameController : MonoBehaviour
         {
             Vector3 newPosition = this._camera.ScreenToWorldPoint(Input.mousePosition);
             newPosition.z  = 1;
-            Vector3 currentDotPosition = Vector3.zero;
-            currentDotPosition = _instatiatedStarController[_levelsSequence[_currentLevelIndex]][_dot].transform.position;
+            Vector3 currentDotPosition = _instatiatedStarController[_levelsSequence[_currentLevelIndex]][_dot].transform.position;
             currentDotPosition.z  = 1;
 
             UpdateTouch (newPosition, currentDotPosition);
@@ -472,8 +471,6 @@ public class ConnectDotsGameController : MonoBehaviour
 
         float _showLevelImageTime = 2;
 
-        Color aplha = Color.white;
-
         this._currentLevel.ConnectDotsImageController.animation.Play ();
 
         foreach (AnimationState state in this._currentLevel.ConnectDotsImageController.animation)
@@ -487,7 +484,6 @@ public class ConnectDotsGameController : MonoBehaviour
 
             //Alpha linha
             this.line.SetColor(new Color(1f, 1f, 1f, 1 - (currentTime / _showLevelImageTime)));
-            aplha.a = 1 - (currentTime / _showLevelImageTime);
 
             currentTime += Time.deltaTime;
 

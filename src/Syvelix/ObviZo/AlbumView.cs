@@ -214,7 +214,7 @@ namespace Syvelix.ObviZo
 			Vector2 prevAnchoredPosition = new Vector2(_scrollableContent.anchoredPosition.x * xResize, _scrollableContent.anchoredPosition.y * xResize);
 			Vector2 prevContentSize = new Vector2(_scrollableContent.sizeDelta.x * xResize, _scrollableContent.sizeDelta.y * xResize);
 			
-			float singlePortraitsHeight = prevContentSize.y * Mathf.CeilToInt(((float) numOfSinglePortraits)/((float) _itemsPerPage));
+			float singlePortraitsHeight = prevContentSize.y * Mathf.CeilToInt((float) numOfSinglePortraits / _itemsPerPage);
 			float portraitDoublesHeight = prevContentSize.y * numOfPuzzlePortraitDoubles/2f;
             
             float landscapeDoublesHeight = GetHeightFromPuzzleLandscapeDoubles(xResize, deltaY, deltaYLandscapeDoubles, numOfPuzzleLandscapeDoubles);
@@ -268,8 +268,8 @@ namespace Syvelix.ObviZo
         
         private void PrepareResizeToolsFromBaseLayout(out float xResize, out float yResize)
         {
-            xResize = ((float) Screen.width) / ((float) _baseLayoutWidth);
-            yResize = ((float) Screen.height) / ((float) _baseLayoutHeight);
+            xResize = (float) Screen.width / _baseLayoutWidth;
+            yResize = (float) Screen.height / _baseLayoutHeight;
         }
         
         private void PlaceSeparator(float posY, float xResize, float yResize)
@@ -550,7 +550,7 @@ namespace Syvelix.ObviZo
                 return;
             }
             // create pages
-            int numOfPages = Mathf.CeilToInt((float ) images.Length/(float) _pageSize);
+            int numOfPages = Mathf.CeilToInt((float) images.Length / _pageSize);
             for(int i = 0; i < numOfPages; ++i)
             {
                 Page page = new Page();

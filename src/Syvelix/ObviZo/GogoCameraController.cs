@@ -32,15 +32,14 @@ namespace Syvelix.ObviZo {
 		}
 
 		void ResizePhotoElementsFromBaseLayout() {
-			float factor = (float)Screen.width / (float)_baseLayoutWidth;
+			float factor = (float)Screen.width / _baseLayoutWidth;
 			_photo.transform.localScale = new Vector3(factor, factor);
 			_cover.transform.localScale = new Vector3(factor, factor);
 			_frame.transform.localScale = new Vector3(factor, factor);
 		}
 
 		IEnumerator CreateWebCamTexture() {
-			int rotationZAxis = 0;
-			rotationZAxis = 90;
+			int rotationZAxis = 90;
 
 			yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 
