@@ -131,24 +131,24 @@ namespace Syvelix.ObviZo {
 		}
 		
 		public void Share() {
-			List<string> completeItems;
-			List<string> incompleteItems;
+			List<string> repeatedItems;
+			List<string> missingItems;
 			
 			string neededGeneric, haveGeneric;
 			if (albumView._contentType == AlbumView.ContentType.Stickers) {
-				RetrieveSharingInfo(userData.StickerCounters, out completeItems, out incompleteItems);
+				RetrieveSharingInfo(userData.StickerCounters, out repeatedItems, out missingItems);
 				neededGeneric = "das figurinhas: ";
 				haveGeneric = "figurinhas repetidas: ";
 				FlurryIntegration.Log("Share: Stickers");
 			}else{
-				RetrieveSharingInfo(userData.GogoCounters, out completeItems, out incompleteItems);
+				RetrieveSharingInfo(userData.GogoCounters, out repeatedItems, out missingItems);
 				neededGeneric = "dos Gogos: ";
 				haveGeneric = "Gogos repetidos: ";
 				FlurryIntegration.Log("Share: Gogos");
 			}
 
-			var imagesIHaveString = ListItemsForMessage(completeItems);
-			var imagesINeedString = ListItemsForMessage(incompleteItems);
+			var imagesIHaveString = ListItemsForMessage(repeatedItems);
+			var imagesINeedString = ListItemsForMessage(missingItems);
 			string message;
 
 			if (imagesIHaveString == null && imagesINeedString != null) {

@@ -19,13 +19,13 @@ namespace Syvelix.ObviZo {
 		/// Switch the text based on the platform
 		/// </summary>
 		void Start() {
-			Text textComb = GetComponent<Text>();
-			if (textComb == null) {
+			Text textComponent = GetComponent<Text>();
+			if (textComponent == null) {
 				Logger.Log("PlatformTextFieldSwapper", "There should be a Text component on Game Object " + gameObject.name);
 				return;
 			}
 
-			textComb.text = Application.platform == RuntimePlatform.IPhonePlayer ? _iosString : _androidString;
+			textComponent.text = Application.platform == RuntimePlatform.IPhonePlayer ? _iosString : _androidString;
 		}
 	}
 }
